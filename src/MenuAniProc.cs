@@ -118,8 +118,8 @@ public class MenuAniProc : MonoBehaviour {
 		MyLocZ=0;
 	
 		i1=0;
-		// Parses the layout as character codes: 45 ends a row, 43 starts a new layer, 122 ends the
-		// data, 35 and 64 place a tile, anything else is a blank cell.
+		// Parses the layout as character codes: 45 ends a row, 47 ends a layer, 122 ends the data,
+		// 35 and 64 place a tile, anything else is a blank cell.
 		for(i=0 ; i<1000 ; i++ ){
 			n=(LevelTable0.TabDef0[ rel ])[ i ];
 			
@@ -133,7 +133,7 @@ public class MenuAniProc : MonoBehaviour {
 				continue;
 			}
 		
-			if( n==43 ){
+			if( n==47 ){
 				MyLocZ+=1;
 				i2=MyLocY;
 				MyLocX=1;
