@@ -50,6 +50,7 @@ namespace UnityEngine
 				return;
 			}
 			foreach (GameObject o in objects) o.destroyed = true;
+			pendingScene = null;
 			objects.Clear();
 			destroyQueue.Clear();
 			Drawn.Clear();
