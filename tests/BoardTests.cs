@@ -83,9 +83,11 @@ public class BoardTests
 		Found[] pair = marks.Select(m => free.Single(t => t.Position == m.Position)).ToArray();
 		Assert.Equal(pair[0].Face, pair[1].Face);
 		var before = s.Find("MJ:").Select(t => t.Name + t.Face).ToList();
-		s.Do("wait 0.5", "click " + s.Button("pbp_hint4"), "wait 0.5", "click " + s.Button("pbp_reshuffle3"), "wait 2");
-		Assert.Contains("pbp_hint3", string.Join(" ", s.Do("show")));
-		Assert.Contains("pbp_reshuffle2", string.Join(" ", s.Do("show")));
+		s.Do("wait 0.5");
+		s.Do("click " + s.Button("pbp_hint4"), "wait 0.5");
+		s.Do("click " + s.Button("pbp_reshuffle3"), "wait 2");
+		Assert.Contains("[pbp_hint3]", string.Join(" ", s.Do("show")));
+		Assert.Contains("[pbp_reshuffle2]", string.Join(" ", s.Do("show")));
 		Assert.NotEqual(before, s.Find("MJ:").Select(t => t.Name + t.Face).ToList());
 
 		// Above shown level 100 there is one of each.

@@ -67,6 +67,15 @@ public class Session
 	public void Click(Found o) => Do("click " + o.At);
 
 	/// <summary>
+	/// The screen point of a world point through the main camera, as click and tap take it.
+	/// </summary>
+	public static string At(float x, float y)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+		return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>
 	/// The texts of the GUI labels, in the order drawn: on the board the bar, level, tiles, time and
 	/// best time.
 	/// </summary>
