@@ -80,8 +80,8 @@ public class Player
 					float d = 100 + F(1) * i / 15 / 2;
 					TouchPhase phase = i == 0 ? TouchPhase.Began : i == 15 ? TouchPhase.Ended : TouchPhase.Moved;
 					Input.touches = new[] {
-						new Touch { fingerId = 0, position = new Vector2(Screen.width / 2f - d, Screen.height / 2f), phase = phase },
-						new Touch { fingerId = 1, position = new Vector2(Screen.width / 2f + d, Screen.height / 2f), phase = phase } };
+						new Touch { position = new Vector2(Screen.width / 2f - d, Screen.height / 2f), phase = phase },
+						new Touch { position = new Vector2(Screen.width / 2f + d, Screen.height / 2f), phase = phase } };
 					Frames(1);
 				}
 				break;

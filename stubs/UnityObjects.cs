@@ -171,7 +171,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => localPos; set => localPos = value; }
 		public Quaternion localRotation { get => localRot; set => localRot = value.Safe; }
 		public Vector3 localScale { get => localScl; set => localScl = value; }
-		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 
 		public Vector3 lossyScale => parentTransform is null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
@@ -189,7 +188,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 forward => rotation * Vector3.forward;
 
 		/// <summary>
 		/// Setting the parent keeps the world position, rotation and scale.
