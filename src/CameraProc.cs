@@ -54,6 +54,12 @@ public class CameraProc : MonoBehaviour {
 			}
 		}
 
+		if (CamRotYTime > 0)
+		{
+			CamRotYTime -= Time.deltaTime;
+			transform.RotateAround(target.transform.position, transform.right, Time.deltaTime * TargetYSpeed);
+		}
+
         //front, back
         if (CamZoomTime > 0)
         {

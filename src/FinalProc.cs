@@ -39,8 +39,8 @@ public class FinalProc : MonoBehaviour {
 
 		if (StartGameOverAni == true)
 		{
-			// Falls 10 units per second along its local down until world y reaches 0; from 7 that
-			// is about 0.7 s.
+			// Falls 10 units per second along world down, whatever its rotation, until y reaches 0;
+			// from 7 that is about 0.7 s.
 			if (resobj[0].transform.position.y <= 0f)
 			{
 				Vector3 Pos = new Vector3(resobj[0].transform.position.x, 0f, resobj[0].transform.position.z);
@@ -50,7 +50,7 @@ public class FinalProc : MonoBehaviour {
 			{
 				Vector3 Pos = new Vector3(0, -10.0f, 0);
 				Pos *= Time.deltaTime;
-				resobj[0].transform.Translate(Pos);
+				resobj[0].transform.Translate(Pos, Space.World);
 			}
 		}
 	}

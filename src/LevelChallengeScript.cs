@@ -449,9 +449,8 @@ public class LevelChallengeScript : MonoBehaviour
 						KeyPressTime = 0;
 						KeyPressFlag = false;
 						
-						// Every touch that begins this frame is handled at the first touch's
-						// position, so a second finger repeats the first one's hit.
-						Vector2 FeeTouchPos = Input.GetTouch(0).position; //use only first location
+						// Every touch that begins this frame is handled at its own position.
+						Vector2 FeeTouchPos = touch.position;
 		
 						TouchOneProc(FeeTouchPos);
 					}
@@ -744,9 +743,8 @@ void InitPutBall(int rep)
 	    {
 	    	
     		val = BallID[i,j]-1;
-    		// Returns from the whole method, not just this cell, so every cell left in the loop is
-    		// skipped.
-    		if ( val < 0)return;
+    		// Empty cells (ID 0, when there are fewer than 20 levels) get nothing.
+    		if ( val < 0)continue;
 
 	    	Debug.Log ("InitPutBall " + val + ">> " + DefMaxLevelB);
 	    	

@@ -106,7 +106,7 @@ public class LevelRandScript : MonoBehaviour
 		int col = page * 9;
 		for(rep = 0 ; rep < 9 ; rep++){
 			m = col + rep;
-			if(m < MaxLevel[SelThemes]){
+			if(m < MaxLevel[0]){
 				LCamManager[rep].SendMessage("CreateLevelRandom", m, SendMessageOptions.DontRequireReceiver);
 			}else{
 				LCamManager[rep].SendMessage("CreateLevelRandom", -1, SendMessageOptions.DontRequireReceiver);
@@ -174,9 +174,8 @@ public class LevelRandScript : MonoBehaviour
 		}
 		foreach (var touch in Input.touches) {
 			if (touch.phase == TouchPhase.Began) {
-				// Every began touch is resolved at the position of touch 0, so two fingers
-				// starting in one frame both act on the first finger.
-				var fingerPos = Input.GetTouch(0).position;
+				// Every began touch is resolved at its own position.
+				var fingerPos = touch.position;
 				TouchOneProc(fingerPos);
 			}
 		}
@@ -195,7 +194,7 @@ public class LevelRandScript : MonoBehaviour
 			// Tile index becomes a level number on the current page; tiles past MaxLevel on the
 			// last page are ignored.
 			rRet += (SelPage * 9);
-			if (rRet < MaxLevel[SelThemes]) {
+			if (rRet < MaxLevel[0]) {
 				MenuScript.SelLevelC = rRet;
 				QuitMode = true;
 				StartScript.InterstitialShowFlag = true;
@@ -228,7 +227,7 @@ public class LevelRandScript : MonoBehaviour
 			break;
 		case 10005:
 			// Upper bound is exclusive, so the pick is always a valid level 0 to MaxLevel - 1.
-			int nRet = Random.Range(0, MaxLevel[SelThemes]);
+			int nRet = Random.Range(0, MaxLevel[0]);
 			MenuScript.SelLevelC = nRet;
 			StartScript.InterstitialShowFlag = true;
 			Application.LoadLevel("MainGame");

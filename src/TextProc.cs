@@ -33,6 +33,7 @@ public class TextProc : MonoBehaviour
 	private void CreateNewRecord(string sDir)
 	{
 		Debug.Log ("Create new record text!\n");
+		NewRecordCurrentTime = 0.0f;
 		childNewRecordObj = Instantiate (NewRecordObj,
 		                                 NewRecordObjStartPosition,
 		                                 quatAng) as GameObject;

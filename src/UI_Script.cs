@@ -82,7 +82,7 @@ public class UI_Script : MonoBehaviour {
 
         Debug.Log("Screen = " + Screen.width + " " + Screen.height + " " + ScaleRateX + " " + ImageH);
 
-        Vector3 scale = new Vector3(1, ScaleRateX, 2);
+        Vector3 scale = new Vector3(1, 1, 2);
         Vector3 pos = new Vector3(ImageX0, Screen.height - ImageH, 0);
 
         obj.transform.localScale = scale;
@@ -96,7 +96,7 @@ public class UI_Script : MonoBehaviour {
         float ImageH = 145 * ScaleRateX - 10 * ScaleRateX;
         float ImageX0 = 35 * ScaleRateX;
 
-        Vector3 scale = new Vector3(1, ScaleRateX, 2);
+        Vector3 scale = new Vector3(1, 1, 2);
         Vector3 pos = new Vector3(ImageX0, Screen.height - ImageH, 0);
 
         obj.transform.localScale = scale;

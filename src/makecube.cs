@@ -353,14 +353,15 @@ public class MakeCube : MonoBehaviour
 			if(MaskCanbeSelectTime <= 0.0f)
 			{
 				// A return of 1 means exactly one free tile is left, so it triggers another tile
-				// slide with no reshuffle. Otherwise, if no pair is free, a reshuffle is queued
-				// after 1.5 s.
+				// slide with no reshuffle, and the pair search clears the hint pair. Otherwise, if
+				// no pair is free, a reshuffle is queued after 1.5 s.
 				int	RetFlag = MaskCanbeSelect();
 				if(RetFlag == 1)
 				{
 					MoveSpeed = 3.0f;
 					MoveTime = 1.25f;
 					BusyTime = 0.50f;
+					CheckAllEnPair();
 				}else
 				{
 					int Enpair = CheckAllEnPair();
@@ -584,6 +585,7 @@ public class MakeCube : MonoBehaviour
 	            }
             }
         }
+        sr.Close();
 	}
     
 	/// <summary>

@@ -188,6 +188,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 right => rotation * Vector3.right;
 
 		/// <summary>
 		/// Setting the parent keeps the world position, rotation and scale.

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityStandardAssets.Cameras;
@@ -95,6 +97,20 @@ public class BoardTests
 		Assert.Equal("101", s.Hud()[1]);
 		Assert.Contains("[pbp_hint1]", string.Join(" ", s.Do("show")));
 		Assert.Contains("[pbp_reshuffle1]", string.Join(" ", s.Do("show")));
+
+		// Five tiles leave one without a partner: no pair is known then, and a hint is kept.
+		string dir = Directory.CreateTempSubdirectory().FullName;
+		File.WriteAllText(Path.Combine(dir, "mjdef.txt"), "\"#####-/\"\n\"z\"\n");
+		Directory.SetCurrentDirectory(dir);
+		s = Session.Game(0, 0);
+		foreach (Found t in s.Find("MJ:")) UnityEngine.Object.Destroy(GameObject.Find(t.Name));
+		s.Do("send Scripts StartFile 0", "wait 2.2");
+		Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+		s.ClearBoard();
+		Assert.Single(s.Find("MJ:"));
+		s.Do("click " + s.Button("pbp_hint5"), "wait 0.2");
+		Assert.Empty(s.Find("MjCubeBox__mask"));
+		Assert.Contains("[pbp_hint5]", string.Join(" ", s.Do("show")));
 	}
 
 	[Fact]

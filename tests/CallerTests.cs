@@ -23,6 +23,13 @@ public class CallerTests
 		s.Do("send \"View Camera\" CamRotX 1", "wait 0.3");
 		Assert.Equal(before.magnitude, view.position.magnitude, 3);
 		Assert.NotEqual(before.x, view.position.x, 3);
+		for (int i = 0; i < 2; i++)
+		{
+			before = view.position;
+			s.Do("send \"View Camera\" CamRotY 1", "wait 0.3");
+			Assert.Equal(before.magnitude, view.position.magnitude, 3);
+			Assert.NotEqual(before.y, view.position.y, 3);
+		}
 	}
 
 	[Fact]
@@ -37,6 +44,9 @@ public class CallerTests
 		Assert.Equal(0, banner.transform.position.y);
 		s.Do("send FinalProc CreateFinalTime x");
 		Assert.Equal("(0.00, 0.00, 0.00)", s.Find("Explosion")[0].Position);
+		// The final time turns the next banner; it still drops straight down.
+		s.Do("send FinalProc CreateGameOver x", "wait 1");
+		Assert.All(s.Find("text_gameover"), b => Assert.Equal("(0.00, 0.00, -4.90)", b.Position));
 	}
 
 	[Fact]
@@ -49,6 +59,8 @@ public class CallerTests
 		s.Do("wait 5", "send TextProc DestroyGameOver x");
 		Assert.Empty(s.Find("text_newrecord"));
 		Assert.Empty(s.Find("text_gameover"));
+		s.Do("send TextProc CreateNewRecord x", "wait 1");
+		Assert.Single(s.Find("text_newrecord"));
 	}
 
 	[Fact]

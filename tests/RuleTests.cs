@@ -118,6 +118,14 @@ public class RuleTests
 			s = new Session("LevelChallenge");
 			s.Do("wait 0.3", "tap " + Session.At(-0.55f, 2.75f), "wait 0.1");
 			Assert.Equal("LevelChallenge", Engine.SceneName);
+
+			// Ten levels fill the top two rows and half the third; the empty cells get nothing.
+			MenuScript.DefMaxLevelB = 10;
+			MenuScript.SelPageB = 0;
+			s = new Session("LevelChallenge");
+			s.Do("wait 0.3");
+			Assert.Equal(10, s.Find("fr__blue").Count);
+			Assert.Equal(9, s.Find("fr__lock").Count);
 		}
 		finally
 		{

@@ -61,6 +61,12 @@ public class ScreenTests
 		Assert.Equal("Menu", Engine.SceneName);
 		new Session("LevelRandom").Do("wait 0.3", "key Escape");
 		Assert.Equal("Menu", Engine.SceneName);
+
+		// The theme picked on single play is kept; the tiles are the same.
+		MenuScript.SelThemes = 2;
+		new Session("LevelRandom").Do("wait 0.3", "tap " + Session.At(0, 2));
+		Assert.Equal("MainGame", Engine.SceneName);
+		Assert.Equal(1, MenuScript.SelLevelC);
 	}
 
 	[Fact]
