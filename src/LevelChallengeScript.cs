@@ -27,7 +27,7 @@ public class LevelChallengeScript : MonoBehaviour
 	int DefMaxX=4;
 	int DefMaxY=5;
 
-	string Langauge;
+	string Language;
 	GameObject MasManager;
 	float DevScale=1;
 	
@@ -256,8 +256,8 @@ public class LevelChallengeScript : MonoBehaviour
 		StepCount = 0.1f;
 		
 		
-		Langauge = Application.systemLanguage.ToString();
-		Debug.Log("Lang = " + Langauge);
+		Language = Application.systemLanguage.ToString();
+		Debug.Log("Lang = " + Language);
 	
 		MasManager = GameObject.Find("Master");
 		
@@ -499,7 +499,7 @@ public class LevelChallengeScript : MonoBehaviour
 
 	void TouchOneProc(Vector2 fingerPos)
 	{
-		// Hit tests work in world units, the same space CalePosX and CalePosY return.
+		// Hit tests work in world units, the same space CalcPosX and CalcPosY return.
 		Vector3 pos  = Camera.main.ScreenToWorldPoint(fingerPos);
 		Vector2 t0 = new Vector2(pos.x,pos.y);
 		
@@ -709,7 +709,7 @@ void InitValBall(int rep)
 	int m=0;
 
 
-	// Rows run from top to bottom because world y grows upward in CalePosY.
+	// Rows run from top to bottom because world y grows upward in CalcPosY.
 	for (j = DefMaxY-1; j >=0; j--) 
 	{
 		for (i = 0; i < DefMaxX; i++) 
@@ -778,8 +778,8 @@ void PutABall(int rex,int rey,int val,bool flag)
 	// val is not used; the ID is read from BallID instead.
 	int vid = (BallID[rex,rey] );
 	Vector3 s = new Vector3(0.22f ,0.22f,0.22f);
-    wx = CalePosX(rex);
-    wy = CalePosY(rey);
+    wx = CalcPosX(rex);
+    wy = CalcPosY(rey);
     string resStr;
     Vector4 t;
 	Vector3 l = new Vector3(wx,wy,-2.9f);
@@ -1002,7 +1002,7 @@ void ShowNameAndArrow(int rep)
 	
 	
 
-		wy = CalePosY(-0.5f);
+		wy = CalcPosY(-0.5f);
 		wy -= FrameHeight * 0.75f;
 		wx = -1.4f;
 		l = new Vector3(wx,wy,-2.9f);
@@ -1015,7 +1015,7 @@ void ShowNameAndArrow(int rep)
 	t.w = 0.7f;
 		
 
-		wy = CalePosY(-0.5f);
+		wy = CalcPosY(-0.5f);
 		wy -= FrameHeight * 0.75f;
 		wx*= -1.0f;
 		l = new Vector3(wx,wy,-2.9f);
@@ -1025,7 +1025,7 @@ void ShowNameAndArrow(int rep)
 	t = MenuRightObj.GetComponent<Renderer>().material.color;        
 	t.w = 0.7f;
 
-		wy = CalePosY(-0.5f);
+		wy = CalcPosY(-0.5f);
 		wy -= FrameHeight * 0.75f;
 		wx = 0.0f;
 		l = new Vector3(wx,wy,-2.9f);
@@ -1039,8 +1039,8 @@ void ShowNameAndArrow(int rep)
 }
 void ShowAUseTime(int rex,int rey,int rep,int vid,bool flag)
 {
-	float wx = CalePosX(rex);
-	float wy = CalePosY(rey);
+	float wx = CalcPosX(rex);
+	float wy = CalcPosY(rey);
 	
 	Vector3 l;
 	string pnumstr = string.Empty;
@@ -1108,8 +1108,8 @@ void ShowAUseTime(int rex,int rey,int rep,int vid,bool flag)
     void ShowALock(int rex,int rey,bool flag)
     {
     	
-		float wx = CalePosX(rex);
-		float wy = CalePosY(rey);
+		float wx = CalcPosX(rex);
+		float wy = CalcPosY(rey);
 		
 		Vector3 l;
 		string pnumstr = string.Empty;
@@ -1140,7 +1140,7 @@ void ShowAUseTime(int rex,int rey,int rep,int vid,bool flag)
 
 
 
-float CalePosX(float x)
+float CalcPosX(float x)
 {
 	float wx;
 	float wstepx = FrameWidth;
@@ -1150,7 +1150,7 @@ float CalePosX(float x)
     return wx;
 }
 
-float CalePosY(float y)
+float CalcPosY(float y)
 {
 	float wy;
 	float wstepy = FrameHeight;
@@ -1180,8 +1180,8 @@ int GetTouchObjXY(float thx,float thy)
 			
 			if(BallID[i,j]<=0) continue;
 			
-			calx = CalePosX(i);
-			caly = CalePosY(j);
+			calx = CalcPosX(i);
+			caly = CalcPosY(j);
 
     		if(thx < calx-gapx) continue;
     	    	

@@ -149,7 +149,7 @@ public class MenuAniProc : MonoBehaviour {
 			}
 
 			if(n==35){
-				// Code 64 marks a tile shifted half a step left, handled in CaleLocPointX.
+				// Code 64 marks a tile shifted half a step left, handled in CalcLocPointX.
 				childCubeObjLoc[MyLocX,MyLocY,MyLocZ]=n;i4+=1;
 				MyLocX+=1;
 				continue;
@@ -175,7 +175,7 @@ public class MenuAniProc : MonoBehaviour {
 	}
 	
 	// Calc the location of x .
-	private float CaleLocPointX( int rex,int rez,int check ){
+	private float CalcLocPointX( int rex,int rez,int check ){
 
 		rex -=1;
 
@@ -192,7 +192,7 @@ public class MenuAniProc : MonoBehaviour {
 	}
 	
 	// Calc the location of y .
-	private float CaleLocPointY( int rey ){
+	private float CalcLocPointY( int rey ){
 		
 		rey -=1;
 
@@ -203,7 +203,7 @@ public class MenuAniProc : MonoBehaviour {
 	}
 	
 	// Calc the location of z .
-	private float CaleLocPointZ( int rez ){
+	private float CalcLocPointZ( int rez ){
 
 		rez -=1;
 
@@ -243,10 +243,10 @@ public class MenuAniProc : MonoBehaviour {
 			}
 			if( tz < 0 ){		continue;	}
 
-            MyLocAx = CaleLocPointX(MyLocX, MyLocZ, tz);
-            MyLocAy = CaleLocPointY(MyLocY);
+            MyLocAx = CalcLocPointX(MyLocX, MyLocZ, tz);
+            MyLocAy = CalcLocPointY(MyLocY);
 	
-			MyLocAz = CaleLocPointZ(MyLocZ);
+			MyLocAz = CalcLocPointZ(MyLocZ);
            
 			// Upper bound is exclusive, so any of the 34 names can be chosen; tiles need not come
 			// in pairs here.

@@ -19,7 +19,7 @@ public class MenuScript : MonoBehaviour {
 	GUIStyle gs99 = new GUIStyle();
 	public Texture2D myGUI_Dialog_Help, myGUI_Dialog_HelpZH;
 
-	private string Langauge;
+	private string Language;
 
     private float DevScale;
     private float AdDevScale;
@@ -127,7 +127,7 @@ public class MenuScript : MonoBehaviour {
         DevScale = Screen.width / 1920.0f;
         AdDevScale = Screen.width / 1920.0f;
 
-        Langauge = StartScript.Langauge;
+        Language = StartScript.Language;
 
         gs_Dialog_Help.normal.background = myGUI_Dialog_Help;
 		gs_Dialog_HelpZH.normal.background = myGUI_Dialog_HelpZH;
@@ -416,7 +416,7 @@ public class MenuScript : MonoBehaviour {
             h= myGUI_Dialog_Help.height / r;
             h2=h/2.0f;
 
-            if (Langauge == "Chinese"){
+            if (Language == "Chinese"){
                 GUI.Button ( new Rect (Screen.width * 0.5f - w2 , Screen.height * 0.5f - h2 , w , h  ) , string.Empty , gs_Dialog_HelpZH );
             } else { 
                 GUI.Button ( new Rect (Screen.width * 0.5f - w2 , Screen.height * 0.5f - h2 , w , h  ) , string.Empty , gs_Dialog_Help );

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class StartScript : MonoBehaviour {
 
-	public static string Langauge;
+	public static string Language;
 
 	public static bool BannerViewReloadFlag;
 	public static bool BannerViewCloseFlag;
@@ -16,7 +16,7 @@ public class StartScript : MonoBehaviour {
 	void Start () {
 		// The name of the system language, e.g. "Chinese", which MenuScript checks for the help
 		// picture.
-		Langauge = Application.systemLanguage.ToString();
+		Language = Application.systemLanguage.ToString();
 		Application.LoadLevel("Menu");
 	}
 }

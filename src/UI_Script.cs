@@ -19,7 +19,7 @@ public class UI_Script : MonoBehaviour {
     GameObject UiTextTimeObject;
     GameObject UiTextBestObject;
 
-    float RateHW;
+    float RateWH;
     float ScaleRateX;
 
     public static bool UiTextShowReqFlag = false;
@@ -34,7 +34,7 @@ public class UI_Script : MonoBehaviour {
     // Use this for initialization
     void Start ()
     {
-        RateHW = Screen.width / Screen.height;
+        RateWH = Screen.width / Screen.height;
         // All sizes scale by width alone. A 720 px wide screen gives 0.667, so the 145-unit title
         // becomes about 96.7 px tall.
         ScaleRateX = Screen.width / 1080.0f;
@@ -54,13 +54,13 @@ public class UI_Script : MonoBehaviour {
         UiTextTimeObject = GameObject.Find("/Canvas/TextTime");
         UiTextBestObject = GameObject.Find("/Canvas/TextBest");
 
-        SetTitilePosition(UiTitleImageObject);
+        SetTitlePosition(UiTitleImageObject);
         SetProgressBarBackPosition(UiProgressBarBackObject);
         SetProgressBarPosition(UiProgressBarObject);
         SetTextPosition();
     }
 
-    void SetTitilePosition(GameObject obj)
+    void SetTitlePosition(GameObject obj)
     {
         float ImageH = 145 * ScaleRateX;
         float ImageX0 = Screen.width / 2;

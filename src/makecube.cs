@@ -50,7 +50,7 @@ public class MakeCube : MonoBehaviour
 	private GameObject	CubeManager;
 	
 	public Camera _camPlayer;
-	static public	int	enPairAmounmt;
+	static public	int	enPairAmount;
 	private	int	enPairSel1;
 	private	int	enPairSel2;
 	static public bool	FinalFlag = false;
@@ -1047,7 +1047,7 @@ public class MakeCube : MonoBehaviour
 	/// Centres the board on x. For example, with DefMaxX 9, cell 4 maps to 0 and cell 0 maps to
 	/// -3.2. DefMaxX/2 is integer division, unlike the z version.
 	/// </summary>
-	private float CaleLocPointX(int rex,int rez,int check)
+	private float CalcLocPointX(int rex,int rez,int check)
 	{
 		float  locx;
 		
@@ -1058,7 +1058,7 @@ public class MakeCube : MonoBehaviour
 	/// <summary>
 	/// Cell 1 (the lowest used row) maps to -2.0, and each row above adds 0.8.
 	/// </summary>
-	private float CaleLocPointY(int rey)
+	private float CalcLocPointY(int rey)
 	{
 		float	locy;
 		
@@ -1072,7 +1072,7 @@ public class MakeCube : MonoBehaviour
 	/// <summary>
 	/// Centres on z using float division. For example, with DefMaxZ 8, cell 4 maps to 0.
 	/// </summary>
-	private float CaleLocPointZ(int rez)
+	private float CalcLocPointZ(int rez)
 	{
 		float	retz;
 		float	locz;
@@ -1131,11 +1131,9 @@ public class MakeCube : MonoBehaviour
 			        } 
 			        if(arr1 < 0) continue;
 			        
-			        // The names are swapped, but the values are right: zAdd holds the x position
-			        // and xAdd the z position, and vpos is built as (zAdd, yAdd, xAdd).
-			        zAdd = CaleLocPointX(vx,vz,arr1);
-			        yAdd = CaleLocPointY(vy);
-			        xAdd = CaleLocPointZ(vz);
+			        xAdd = CalcLocPointX(vx,vz,arr1);
+			        yAdd = CalcLocPointY(vy);
+			        zAdd = CalcLocPointZ(vz);
 			        // TabDefBuf holds the shuffled tile types from SetLevel0, consumed one per
 			        // placed cell in scan order.
 			        vspos = TabDefBuf[e];
@@ -1163,7 +1161,7 @@ public class MakeCube : MonoBehaviour
 				        }
 			        }
 			        
-			        vpos = new Vector3(zAdd,yAdd,xAdd);
+			        vpos = new Vector3(xAdd,yAdd,zAdd);
 					BuddyObj = Resources.Load(fileName);
 					
 					// Tiles are instantiated rotated 270 degrees about x; quatAng is reset after
@@ -1221,9 +1219,9 @@ public class MakeCube : MonoBehaviour
 		
 		int	e = 0;
     	
-		float  xAdd = CaleLocPointX(0,0,0);
-		float  yAdd = CaleLocPointY(0);
-		float  zAdd = CaleLocPointZ(0);
+		float  xAdd = CalcLocPointX(0,0,0);
+		float  yAdd = CalcLocPointY(0);
+		float  zAdd = CalcLocPointZ(0);
   		Vector3 vpos = new Vector3(xAdd,yAdd,zAdd);
 
 		BuddyObj = Resources.Load("MjCube/MjCubeBox__hint");
@@ -1234,9 +1232,9 @@ public class MakeCube : MonoBehaviour
    		childCubeMask0.transform.parent = MjMastObj.transform;//キューブの親を指定する
     	childCubeMask0.SetActive(false);
 		    
-		xAdd = CaleLocPointX(0,0,0);
-		yAdd = CaleLocPointY(0);
-		zAdd = CaleLocPointZ(0);
+		xAdd = CalcLocPointX(0,0,0);
+		yAdd = CalcLocPointY(0);
+		zAdd = CalcLocPointZ(0);
   		vpos = new Vector3(xAdd,yAdd,zAdd);
 		quatAng.eulerAngles = new Vector3( 0.0f, 0.0f, 0.0f );
 		childCubeMask1 = (GameObject)Instantiate(BuddyObj, vpos, quatAng); //キューブを表示する
@@ -1475,9 +1473,9 @@ public class MakeCube : MonoBehaviour
 			        	arr1 = 1;
 			        }
 			        
-			        x1 = CaleLocPointX(i,k,arr1);
-			        y1 = CaleLocPointY(j);
-			        z1 = CaleLocPointZ(k);
+			        x1 = CalcLocPointX(i,k,arr1);
+			        y1 = CalcLocPointY(j);
+			        z1 = CalcLocPointZ(k);
 			        
 			        vpos = new Vector3(x1,y1,z1);
 					// OrgPos temporarily holds the tile's current position; MoveRandom overwrites
@@ -1526,9 +1524,9 @@ public class MakeCube : MonoBehaviour
 			        	arr1 = 1;
 			        }
 			        
-			        x1 = CaleLocPointX(i,k,arr1);
-			        y1 = CaleLocPointY(j);
-			        z1 = CaleLocPointZ(k);
+			        x1 = CalcLocPointX(i,k,arr1);
+			        y1 = CalcLocPointY(j);
+			        z1 = CalcLocPointZ(k);
 			        
 			        Vector3	vpos = new Vector3(x1,y1,z1);
 			        if(childCubeObj[m].transform.position == vpos)
@@ -1595,9 +1593,9 @@ public class MakeCube : MonoBehaviour
         {
         	y1 = 1;
         }
-        xAdd = CaleLocPointX(enPairHitX1,enPairHitZ1,y1);
-        yAdd = CaleLocPointY(enPairHitY1);
-        zAdd = CaleLocPointZ(enPairHitZ1);
+        xAdd = CalcLocPointX(enPairHitX1,enPairHitZ1,y1);
+        yAdd = CalcLocPointY(enPairHitY1);
+        zAdd = CalcLocPointZ(enPairHitZ1);
         
 		vpos = new Vector3(xAdd,yAdd,zAdd);
 		BuddyObj = Resources.Load("MjCube/MjCubeBox__mask");
@@ -1616,9 +1614,9 @@ public class MakeCube : MonoBehaviour
         {
         	y1 = 1;
         }
-        xAdd = CaleLocPointX(enPairHitX2,enPairHitZ2,y1);
-        yAdd = CaleLocPointY(enPairHitY2);
-        zAdd = CaleLocPointZ(enPairHitZ2);
+        xAdd = CalcLocPointX(enPairHitX2,enPairHitZ2,y1);
+        yAdd = CalcLocPointY(enPairHitY2);
+        zAdd = CalcLocPointZ(enPairHitZ2);
         
 		vpos = new Vector3(xAdd,yAdd,zAdd);
 		quatAng.eulerAngles = new Vector3( 270.0f, 0.0f, 0.0f );
@@ -1798,7 +1796,7 @@ public class MakeCube : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Counts disjoint matching pairs among free tiles and stores the count in enPairAmounmt.
+	/// Counts disjoint matching pairs among free tiles and stores the count in enPairAmount.
 	/// Because the hint fields keep the last pair found, they are reset to -1 first; SetHint
 	/// refuses to run while they stay at -1. Requires MaskCanbeSelect to have run just before,
 	/// since it fills EnChk and clears TempB.
@@ -1836,7 +1834,7 @@ public class MakeCube : MonoBehaviour
 		        }
 		    }
 		}
-		enPairAmounmt = retaCount;
+		enPairAmount = retaCount;
 		return retaCount;
 	}
 	
@@ -1914,7 +1912,7 @@ public class MakeCube : MonoBehaviour
 
 				if(CardAmount == 0)
 				{
-					enPairAmounmt = 0;
+					enPairAmount = 0;
     				HideMaskCube0(0);
     				HideMaskCube1(0);
 					SeledCount = 0;

@@ -63,7 +63,7 @@ public class BoardTests
 	{
 		// With this seed level 3's four free tiles are dealt four faces.
 		var s = Session.Game(0, 2, seed: 1);
-		Assert.Equal(0, MakeCube.enPairAmounmt);
+		Assert.Equal(0, MakeCube.enPairAmount);
 		var before = s.Find("MJ:").ToDictionary(t => t.Cell, t => t.Face);
 		s.Do("wait 2");
 		var after = s.Find("MJ:").ToDictionary(t => t.Cell, t => t.Face);

@@ -12,7 +12,7 @@ public class FlowTests
 	{
 		var s = new Session();
 		Assert.Equal(new[] { "scene: Menu" }, s.Do("language Chinese", "wait 0.1"));
-		Assert.Equal("Chinese", StartScript.Langauge);
+		Assert.Equal("Chinese", StartScript.Language);
 	}
 
 	[Fact]
