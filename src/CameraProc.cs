@@ -41,7 +41,6 @@ public class CameraProc : MonoBehaviour {
 	{
 		if (CamRotXTime > 0)
 		{
-			var ta = transform.eulerAngles;
 			CamRotXTime -= Time.deltaTime;
 
 			if (TargetXSpeed > 0)

@@ -75,15 +75,6 @@ public class FinalProc : MonoBehaviour {
 	
 	void CreateFinalTime(string str)
 	{
-		float x = 0.0f;
-		float y = 0.0f;
-		x = Camera.main.transform.position.x;
-		y = Camera.main.transform.position.y;
-
-		float fterm = 0.6f;
-		x -= (fterm * 3.5f);
-		float coinX = Camera.main.transform.position.x;
-		float coinY = Camera.main.transform.position.y;
 		Vector3 insPos = new Vector3(0.0f, 0, 0.0f);
 		// The explosion always goes off at the world origin.
 		SpecialEffectsScript.Instance.Explosion(insPos);

@@ -450,9 +450,7 @@ public class LevelChallengeScript : MonoBehaviour
 						KeyPressFlag = false;
 						
 						// Every touch that begins this frame is handled at its own position.
-						Vector2 FeeTouchPos = touch.position;
-		
-						TouchOneProc(FeeTouchPos);
+						TouchOneProc(touch.position);
 					}
 				}
 			}
@@ -501,9 +499,8 @@ public class LevelChallengeScript : MonoBehaviour
 	{
 		// Hit tests work in world units, the same space CalcPosX and CalcPosY return.
 		Vector3 pos  = Camera.main.ScreenToWorldPoint(fingerPos);
-		Vector2 t0 = new Vector2(pos.x,pos.y);
 		
-		int rt = GetTouchObjXY(t0.x,t0.y);
+		int rt = GetTouchObjXY(pos.x,pos.y);
 		
 		if(rt == 1)
 		{
@@ -732,8 +729,6 @@ void InitValBall(int rep)
 void InitPutBall(int rep)
 {
     int i,j,val;
-	// rep2 is computed but not used.
-	int rep2 = rep/2;
 	int maxlv = RunMaxLevel;
 	Debug.Log ("InitPutBall " + maxlv + " " + DefMaxLevelB);
 	

@@ -78,8 +78,7 @@ public class LevelRandScript : MonoBehaviour
 		FrameHeight = 0.75f;
 		StartScript.InterstitialReloadFlag = true;
 		for(int rep = 0 ; rep < LCamPosMax ; rep++){
-			int rep2 = rep + 1;
-			LCamManager[rep] = GameObject.Find(("L" + rep2) + " Camera");
+			LCamManager[rep] = GameObject.Find(("L" + (rep + 1)) + " Camera");
 		}
 
 		InternetExistFlag = MenuScript.InternetExistFlag;
@@ -175,8 +174,7 @@ public class LevelRandScript : MonoBehaviour
 		foreach (var touch in Input.touches) {
 			if (touch.phase == TouchPhase.Began) {
 				// Every began touch is resolved at its own position.
-				var fingerPos = touch.position;
-				TouchOneProc(fingerPos);
+				TouchOneProc(touch.position);
 			}
 		}
 	}
@@ -187,8 +185,7 @@ public class LevelRandScript : MonoBehaviour
 	void TouchOneProc(Vector2 fingerPos)
 	{
 		Vector3 pos = Camera.main.ScreenToWorldPoint (fingerPos);
-		Vector2 touchPos = new Vector2(pos.x, pos.y);
-		int rRet = GetTouchObjXY(touchPos.x, touchPos.y);
+		int rRet = GetTouchObjXY(pos.x, pos.y);
 		if(rRet >= 1 && rRet < 10000){
 			rRet--;
 			// Tile index becomes a level number on the current page; tiles past MaxLevel on the

@@ -62,7 +62,6 @@ public class LevelScript : MonoBehaviour
 		LCamPosWidth = 0;
 		LCamPosHeight = 0;
 		for(int rep = 0 ; rep < LCamPosMax ; rep++){
-			int rep2 = rep + 1;
 			LCamManager[rep] = GameObject.Find(("L" + (rep + 1)) + " Camera").GetComponent<Camera>();
 			// Camera viewport rects are fractions of the screen; multiplying by screen size gives
 			// pixel rectangles that match Input.mousePosition.
@@ -162,8 +161,6 @@ public class LevelScript : MonoBehaviour
 		{
 			Vector3 mp = Input.mousePosition;
 			mp.z = 10.0f;
-			Vector3 pos = Camera.main.ScreenToWorldPoint (mp);
-			Vector2 touchPos = new Vector2(pos.x, pos.y);
 
 			for(int rep = 0 ; rep < LCamPosMax ; rep++){
 				// Hit test in screen pixels against the preview camera's viewport, not in world
@@ -188,11 +185,6 @@ public class LevelScript : MonoBehaviour
 		if(CheckRayTime > 0.0f) return;
 		if (Input.GetMouseButtonDown(0))
 		{
-			Vector3 mp = Input.mousePosition;
-			mp.z = 10.0f;
-			Vector3 pos = Camera.main.ScreenToWorldPoint (mp);
-			Vector2 touchPos = new Vector2(pos.x, pos.y);
-
 			// Buttons are found by the name Unity gives an instantiated prefab, the prefab name
 			// plus "(Clone)"; renaming a prefab breaks its case.
 			_ray = _camPlayer.ScreenPointToRay(Input.mousePosition);

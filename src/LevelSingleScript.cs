@@ -78,7 +78,6 @@ public class LevelSingleScript : MonoBehaviour
             // throws.
             for (int i = 0; i < LCamPosMax; i++)
             {
-                int j = i + 1;
                 LCamManager[i] = GameObject.Find("L" + (i + 1) + " Camera").GetComponent<Camera>();
                 LCamPosX[i] = LCamManager[i].rect.x * Screen.width;
                 LCamPosY[i] = LCamManager[i].rect.y * Screen.height;
@@ -200,11 +199,6 @@ public class LevelSingleScript : MonoBehaviour
             return;
         if (Input.GetMouseButtonDown(0) == true)
         {
-            Vector3 touchPos = Input.mousePosition;
-            touchPos.z = 10.0f;
-            Vector3 pos = Camera.main.ScreenToWorldPoint(touchPos);
-            Vector2 pos2 = new Vector2(pos.x, pos.y);
-
             _ray = _CamObjPlayer.ScreenPointToRay(Input.mousePosition);
             if (Physics.Raycast(_ray, out _rayhit, _fDistance))
             {
@@ -281,8 +275,6 @@ public class LevelSingleScript : MonoBehaviour
     //リストの選択肢のタイトル表示
     private void ShowNameAndArrow(int rep)
     {
-        string ret = string.Empty;
-
         float PosX = Screen.width / 2;
         float PosY = 6.0f;
         // This offset is overwritten before use. The buttons are placed at fractions of the
@@ -375,7 +367,6 @@ public class LevelSingleScript : MonoBehaviour
         if (BusyTime > 0)
             return;
         BusyTime = 0.1f;
-        int LastSelPage = SelPage;
         Debug.Log("GUI Left");
         if (SelPage > 10)
             SelPage -= 10;

@@ -71,7 +71,6 @@ public class MenuAniProc : MonoBehaviour {
     void CreateLevel(int val) {
 
 		CopyLevelBuffer(val);
-        string MyGameObjectName=gameObject.name;
 
         CreateCube( 0);
 
@@ -251,7 +250,6 @@ public class MenuAniProc : MonoBehaviour {
 			// Upper bound is exclusive, so any of the 34 names can be chosen; tiles need not come
 			// in pairs here.
 			int OrderIdx=UnityEngine.Random.Range(0,34);
-			int Orderidx=i;
 			string TabFileName= TabDefName[ OrderIdx ];
 		
 
@@ -260,7 +258,7 @@ public class MenuAniProc : MonoBehaviour {
 			postamp+= TarPos;
 			
 			quatAng.eulerAngles = new Vector3(0,0,0);					
-			childCubeObj[ Orderidx ]=Instantiate(Prefab,postamp, quatAng) as GameObject;
+			childCubeObj[ i ]=Instantiate(Prefab,postamp, quatAng) as GameObject;
 			quatAng.eulerAngles = new Vector3(0,0,0);	
 
 			i+=1;

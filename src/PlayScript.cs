@@ -194,13 +194,12 @@ public class PlayScript : MonoBehaviour
 
 		SelThemes0 = MenuScript.SelThemes;
 		SelThemes1 = MenuScript.SelThemes + 1;
-		int MaxLevelVar = MenuScript.SelLevel[SelThemes0];
-		SelLevel0 = MaxLevelVar;
+		SelLevel0 = MenuScript.SelLevel[SelThemes0];
 		// The shown level number adds 70 per theme. Index 4 shows 5 in theme 0, 75 in theme 1 and
 		// 145 otherwise.
-		if(SelThemes0 == 0)SelLevel1 = MaxLevelVar + 1;
-		else if(SelThemes0 == 1)SelLevel1 = MaxLevelVar + 1 +70;
-		else SelLevel1 = MaxLevelVar + 1 +140;
+		if(SelThemes0 == 0)SelLevel1 = SelLevel0 + 1;
+		else if(SelThemes0 == 1)SelLevel1 = SelLevel0 + 1 +70;
+		else SelLevel1 = SelLevel0 + 1 +140;
 
 		InternetExistFlag = MenuScript.InternetExistFlag;
 
@@ -789,10 +788,10 @@ private float ProgressBarVal = 1;
 
 	void CreateExpFinal(string str)
 	{
-		UnityEngine.Object mesg;
+		UnityEngine.Object prefab;
 		Vector3 v = new Vector3(0.0f, 0.0f, 0.0f);
-		mesg = Resources.Load("Playing/Eff_Heal_1_loop");
-		SeledExpFinal = Instantiate(mesg, v, quatAng) as GameObject;
+		prefab = Resources.Load("Playing/Eff_Heal_1_loop");
+		SeledExpFinal = Instantiate(prefab, v, quatAng) as GameObject;
 		SeledExpFinal.transform.parent = LevelGroupObject.transform;
 		SeledExpFinal.transform.localPosition = new Vector3(0.0f, 0.0f, -3.0f);
 	}

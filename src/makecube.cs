@@ -450,7 +450,6 @@ public class MakeCube : MonoBehaviour
 		int	i;
 		int	a;
 		int	b;
-		int	c;
 		int n;
 		int o;
 		int[] TabDef = new int[42];
@@ -600,7 +599,6 @@ public class MakeCube : MonoBehaviour
         
         int	val;
         int	j1;
-        int ret;
         int	j2;
         int	j3;
         int	j4;
@@ -714,7 +712,6 @@ public class MakeCube : MonoBehaviour
         
         int	val;
         int	j1;
-        int ret1;
         int	j2;
         int	j3;
         int	j4;
@@ -797,7 +794,6 @@ public class MakeCube : MonoBehaviour
 		
 		val = 0;
 		j1 = 0;
-		ret1 = 0;
 		j2 = 0;
 		j3 = 0;
         
@@ -933,7 +929,6 @@ public class MakeCube : MonoBehaviour
 	private void StartupRemovedCube(int rei)
 	{
 		int uc;
-		int retc = 0;
 		for(uc = 0;uc < 10;uc++)
 		{
 			if(childPreRemovedCubeIdx[uc] <= 0)
@@ -1009,8 +1004,7 @@ public class MakeCube : MonoBehaviour
 	
 	/// <summary>
 	/// Shrinks each removing tile by 0.003 per frame, clamped at 0, and destroys it with its dark
-	/// overlay after 0.5 s. The slot is then set to -1, which makes it free again. The computed
-	/// move step m is not applied.
+	/// overlay after 0.5 s. The slot is then set to -1, which makes it free again.
 	/// </summary>
 	private void PreRemovedCubeProc()
 	{
@@ -1021,10 +1015,7 @@ public class MakeCube : MonoBehaviour
 		    if(rei > 0 && childPreRemovedCubeTime[uc] > 0.0f)
 		    {
 		    	childPreRemovedCubeTime[uc] -= Time.deltaTime;
-		    	float distant = childPreRemovedCubeObjDistance[uc];
-		    	Vector3	ttpos;
 		    	Vector3	tempScale;
-				float   m = MoveSpeedStep * distant * Time.deltaTime;
 				tempScale = childCubeObj[rei].transform.localScale;
 				tempScale -= new Vector3(0.003f,0.003f,0.003f);
 				if(tempScale.x <= 0.0f)
@@ -1085,7 +1076,6 @@ public class MakeCube : MonoBehaviour
 	private void CreateCube(int val)
 	{
 		int	vx,vy,vz;
-		int	j20;
 		
 		Vector3 vpos;
 		float   xAdd;
@@ -1108,10 +1098,8 @@ public class MakeCube : MonoBehaviour
 		}
 		
 		int	vspos;
-		int	tabindex;
 		string	fileName;
 		int	jj;
-		int	arr;
 		int	e = 0;
     	for(vz=0;vz<DefMaxZ;vz++)
 		{
@@ -1203,21 +1191,7 @@ public class MakeCube : MonoBehaviour
 	/// </summary>
 	private void CreateMaskCube()
 	{
-		int i,j;
-		int	vx,vy,vz;
-		int	vspos;
-		int	tabindex;
-		
 		UnityEngine.Object BuddyObj = null;
-
-		int	j20;
-		
-		int	j1;
-		int	r1,g1,b1;
-		
-		int	y1;
-		
-		int	e = 0;
     	
 		float  xAdd = CalcLocPointX(0,0,0);
 		float  yAdd = CalcLocPointY(0);
@@ -1374,11 +1348,6 @@ public class MakeCube : MonoBehaviour
     
     private void CreateViewObject(int idx,int flag)
     {
-		Quaternion	quatAng;
-		Vector3	vpos;
-		UnityEngine.Object BuddyObj = null;
-		int	gColor;
-		string str = null;
     }
     
     /// <summary>
@@ -1391,21 +1360,15 @@ public class MakeCube : MonoBehaviour
 			int[] m0 = new int[500];
 			int[] m1 = new int[500];
 			
-			int	r1;
 			
 			int cou1 = 0;
 			int	i;
 			int	j;
 			int	k;
-			int	a1;
 			int	rdx;
 			int	ddx;
 			int	ssx;
-			float dis;
-			float dis1;
 
-			int vspos;
-			int tabindex;
 			
     	for(k=0;k<DefMaxZ;k++)
     	{
@@ -1462,7 +1425,6 @@ public class MakeCube : MonoBehaviour
             {
                 for(i=0;i<DefMaxX;i++)
                 {
-		        	Vector3	vsrc;
 		        	int	n1 = childCubeObjIdx[i,j,k];
 		        	if(n1 <= 0) continue;
 			    
@@ -1581,7 +1543,6 @@ public class MakeCube : MonoBehaviour
 			Destroy(childCubeHint0);
 		}
 		
-		int	ddt;
 		Vector3	vpos;
 		UnityEngine.Object BuddyObj;
 		float	xAdd;
@@ -1675,11 +1636,8 @@ public class MakeCube : MonoBehaviour
 	/// </summary>
 	private int MaskCanbeSelect()
 	{
-		int	e=0;
 		int	i;
 		int	j;
-		int	j20;
-		int	b;
 		int	k;
 		
 		int	retaCount = 0;
@@ -1762,7 +1720,6 @@ public class MakeCube : MonoBehaviour
 	/// </summary>
 	private bool CheckGropEnPair(int selx, int sely, int selz)
 	{
- 		int d = 0;
 		int	i;
 		int	j;
 		int	k;
@@ -1814,7 +1771,6 @@ public class MakeCube : MonoBehaviour
 		enPairHitY2 = -1;
 		enPairHitZ2 = -1;
 		
-		int	a11 = 0;
 		for(int k = 0;k < DefMaxZ; k++)
 		{
             for(j=1;j<DefMaxY;j++)
@@ -1824,7 +1780,6 @@ public class MakeCube : MonoBehaviour
         	   		if(childCubeObjIdx[i,j,k] <= 0) continue;
 		       	   	if(childCubeObjEnChk[i,j,k] == 0) continue;
 		       	   	if(childCubeObjTempB[i,j,k] == 1) continue;
-                    a11++;
 		            
 		            bool	retb = CheckGropEnPair(i,j,k);
 		            if(retb)
@@ -1845,10 +1800,8 @@ public class MakeCube : MonoBehaviour
 	/// </summary>
 	private void SeledObject(string str)
 	{
-	   	int i;
 	   	bool m1;
 	   	int	gLevelIndex;
-	    int	j;
 	    
 	    // The lookup and position read happen before the busy and name checks, so str must name an
 	    // existing object.
