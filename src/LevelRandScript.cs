@@ -86,7 +86,7 @@ public class LevelRandScript : MonoBehaviour
 		ReadRecord(0);
 		// Page count rounds up over nine tiles per page: 50 levels gives (49 / 9) + 1 = 6 pages,
 		// the last holding levels 45 to 49.
-		MenuScript.SelPageMaxC = (((MaxLevel[0] - 1) / 9) + 1);
+		MenuScript.SelPageMaxC = (((MaxLevel[0] - 1) / LCamPosMax) + 1);
 		Debug.Log("Clicked!" + MaxLevel[0] + " " + SelThemes);
 		StepCount = 0.1f;
 		// Start does not draw anything itself; Update picks up step 1000 on the first frame to
@@ -102,8 +102,8 @@ public class LevelRandScript : MonoBehaviour
 	{
 		int rep;
 		int m;
-		int col = page * 9;
-		for(rep = 0 ; rep < 9 ; rep++){
+		int col = page * LCamPosMax;
+		for(rep = 0 ; rep < LCamPosMax ; rep++){
 			m = col + rep;
 			if(m < MaxLevel[0]){
 				LCamManager[rep].SendMessage("CreateLevelRandom", m, SendMessageOptions.DontRequireReceiver);
@@ -114,7 +114,7 @@ public class LevelRandScript : MonoBehaviour
 	}
 	void RemoveAllCube()
 	{
-		for(int rep = 0 ; rep < 9 ; rep++){
+		for(int rep = 0 ; rep < LCamPosMax ; rep++){
 			LCamManager[rep].SendMessage("RemoveCube", rep, SendMessageOptions.DontRequireReceiver);
 		}
 	}
@@ -190,7 +190,7 @@ public class LevelRandScript : MonoBehaviour
 			rRet--;
 			// Tile index becomes a level number on the current page; tiles past MaxLevel on the
 			// last page are ignored.
-			rRet += (SelPage * 9);
+			rRet += (SelPage * LCamPosMax);
 			if (rRet < MaxLevel[0]) {
 				MenuScript.SelLevelC = rRet;
 				QuitMode = true;

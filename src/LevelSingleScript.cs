@@ -57,14 +57,14 @@ public class LevelSingleScript : MonoBehaviour
 
     void Start()
     {
-        RateWH = (float)Screen.width / (float)Screen.height;
-        ScaleRateX = (float)Screen.width / 1920.0f;
-        ScaleRateY = (float)Screen.height / 1080.0f;
+        RateWH = (float)Screen.width / Screen.height;
+        ScaleRateX = Screen.width / 1920.0f;
+        ScaleRateY = Screen.height / 1080.0f;
         SelPage = MenuScript.SelPage;
         SelThemes = MenuScript.SelThemes;
         smallFont = new GUIStyle();
         smallFont.normal.textColor = new Color(0.5f, 1.0f, 1.0f, 0.65f);
-        smallFont.fontSize = (int)((float)30 * Screen.width / 720);
+        smallFont.fontSize = (int)(30.0f * Screen.width / 720);
 
         InitPanel();
 

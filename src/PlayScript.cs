@@ -122,9 +122,9 @@ public class PlayScript : MonoBehaviour
 		CubeManager = GameObject.Find("Scripts");
 		CamManager = GameObject.Find("Main Camera");
 
-		RateWH = (float)Screen.width /(float)Screen.height;
-		ScaleRateX = (float)Screen.width /(float)1920.0f;
-		ScaleRateY = (float)Screen.height /(float)1080.0f;
+		RateWH = (float)Screen.width /Screen.height;
+		ScaleRateX = Screen.width /1920.0f;
+		ScaleRateY = Screen.height /1080.0f;
 
 		InitFinalDialog();
 		InitGuiPanel();
