@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on.
+/// The rules that play, the level screens and the records rest on.
 /// </summary>
 public class RuleTests
 {
